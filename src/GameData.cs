@@ -239,7 +239,7 @@ public class GameData : MonoBehaviour {
         {
             // Ten characters, one per playerCar value; only the first car starts unlocked.
             lockString = "1000000000";
-            PlayerPrefs.SetString("boughtIndex", lockString);
+            PlayerPrefs.SetString("bIndex", lockString);
         }
         lockArray = lockString.ToCharArray();
     }
