@@ -111,7 +111,7 @@ public static class Host
         ui.screens = new[] { "play", "menu", "end", "garage", "ad" }.Select(name => Obj(name, canvas)).ToArray();
         var (play, end, garage, ad) = (ui.screens[0], ui.screens[2], ui.screens[3], ui.screens[4]);
         ui.distanceText = Add<Text>("distance", play);
-        ui.fuelBar = Add<Image>("fuel", play);
+        ui.fuelBar = Add<Image>("fuel bar", play);
         ui.hearts = Enumerable.Range(0, 3).Select(i => Add<Image>("heart", play)).ToArray();
         ui.stars = Enumerable.Range(0, 5).Select(i => Add<Image>("star", play, false)).ToArray();
         (ui.EndCoins, ui.EndDistance, ui.highsocre) = (Add<Text>("coins", end), Add<Text>("distance", end), Add<Text>("best", end));
