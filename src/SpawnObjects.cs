@@ -63,7 +63,7 @@ public class SpawnObjects : MonoBehaviour {
                 spawnPosition = lanePositions[laneR].position - offset;
 
                 //spawn large
-                if (chosenSet <= spawnWeightLarge)
+                if (chosenSet < spawnWeightLarge)
                 {
                     chosenObj = rand.Next(largeObstacles.Length);
                     Instantiate(largeObstacles[chosenObj], spawnPosition, Quaternion.identity);
@@ -71,7 +71,7 @@ public class SpawnObjects : MonoBehaviour {
                 }
 
                 //medium
-                else if (chosenSet > spawnWeightLarge && chosenSet <= spawnWeightLarge + spawnWeightMedium)
+                else if (chosenSet >= spawnWeightLarge && chosenSet < spawnWeightLarge + spawnWeightMedium)
                 {
                     chosenObj = rand.Next(mediumObstacles.Length);
                     Instantiate(mediumObstacles[chosenObj], spawnPosition, Quaternion.identity);

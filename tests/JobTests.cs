@@ -76,8 +76,8 @@ public class World : Run
 
     [Theory]
     [InlineData(0, "truck", 0)]
-    [InlineData(2, "barrier", 2)]
-    [InlineData(9, "fuel", 3)]
+    [InlineData(1, "barrier", 1)]
+    [InlineData(4, "fuel", 3)]
     public void SpawnerPutsWeightedObstaclesInLanesAndPropsOnBothSides(int draw, string name, int lane)
     {
         Draw(spawner, draw);
