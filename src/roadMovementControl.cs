@@ -47,7 +47,7 @@ public class roadMovementControl : MonoBehaviour {
                     roadsec.transform.position = lastRoadPiece.transform.position - lengthAllowance;
                     lastRoadPiece = roadsec.transform;
                 }
-                roadsec.transform.position += step*Time.fixedDeltaTime;
+                roadsec.transform.position += step*Time.deltaTime;
             }
         }
     }

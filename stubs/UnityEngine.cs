@@ -142,7 +142,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime, time;
-        public static float fixedDeltaTime = 0.02f;
     }
 
     public enum TouchPhase { Began, Ended }

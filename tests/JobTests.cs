@@ -61,17 +61,21 @@ public class World : Run
     {
         Play();
         var copy = Put(truck, 3, 30);
+        var road = data.GetComponent<roadMovementControl>().roadsections;
+        var start = road[0].transform.position.x;
         Do("wait 0.5");
         Assert.Equal(-10, copy.transform.position.x, 0);
+        // The road scrolls with the obstacles, whatever the frame rate.
+        Assert.Equal(start + 20, road[0].transform.position.x, 0);
         Assert.NotEqual(Quaternion.identity, copy.GetComponent<animateWheels>().wheels[0].transform.rotation);
         Assert.NotEqual(Quaternion.identity, player.playableCars[0].GetComponent<animateWheels2>().wheels[0].transform.rotation);
         Do("wait 4");
         Assert.DoesNotContain(copy, Engine.objects);
-        // Sections 0 and 1 have passed the end in turn, each going behind the last.
-        var road = data.GetComponent<roadMovementControl>().roadsections.Select(r => r.transform.position.x).ToArray();
-        Assert.Equal(road.Min(), road[1]);
-        var sorted = road.OrderBy(x => x).ToArray();
-        Assert.All(sorted.Zip(sorted.Skip(1)), pair => Assert.InRange(pair.Second - pair.First, 49, 50.01));
+        // Sections 0 to 2 have passed the end in turn, each going behind the last.
+        var x = road.Select(r => r.transform.position.x).ToArray();
+        Assert.Equal(x.Min(), x[2]);
+        var sorted = x.OrderBy(p => p).ToArray();
+        Assert.All(sorted.Zip(sorted.Skip(1)), pair => Assert.InRange(pair.Second - pair.First, 50 - 40 * Host.Step, 50.01));
     }
 
     [Theory]
