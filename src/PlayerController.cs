@@ -216,6 +216,7 @@ public class PlayerController : MonoBehaviour {
     {
         int carValue = gameController.getSelectedCar();
         playableCars[carValue].SetActive(true);
+        currentCar = (playerCar)carValue;
     }
 
     //reduce fuel at set rate
