@@ -107,11 +107,11 @@ public class SpawnObjects : MonoBehaviour {
 
                 spawnPosition = spawnPositionsLarge[0].position;
                 spawnRotation = Quaternion.Euler(0, -90, 0);
-                Instantiate(largeProps[rand.Next(largeProps.Length - 1)], spawnPosition, spawnRotation);
+                Instantiate(largeProps[rand.Next(largeProps.Length)], spawnPosition, spawnRotation);
 
                 spawnPosition = spawnPositionsLarge[1].position;
                 spawnRotation = Quaternion.Euler(0, 90, 0);
-                Instantiate(largeProps[rand.Next(largeProps.Length - 1)], spawnPosition, spawnRotation);
+                Instantiate(largeProps[rand.Next(largeProps.Length)], spawnPosition, spawnRotation);
 
                 // A small prop goes on one random side only; smallProps must not be empty.
                 if (roadSide == 0)
