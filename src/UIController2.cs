@@ -200,7 +200,7 @@ public class UIController2 : MonoBehaviour {
 
     public void UpdateStartScreenCoins()
     {
-        endScreenTotalCoins.text = gameController.getTotalCoins().ToString();
+        opScreenTotalCoins.text = gameController.getTotalCoins().ToString();
     }
 
     //update fuel UI bar
@@ -250,7 +250,7 @@ public class UIController2 : MonoBehaviour {
     public void updateEndScreenScore()
     {
         EndCoins.text = playerController.getTotalPoints().ToString();
-        endScreenTotalCoins.text = gameController.getHighScore().ToString();
+        endScreenTotalCoins.text = gameController.getTotalCoins().ToString();
     }
 
     //new game on main menu start - high score stored
