@@ -163,7 +163,7 @@ public class GameData : MonoBehaviour {
         obstacleSpeed = obstacleSpeed + (float)(obstacleSpeed*0.2);
 
         // The scrolling road keeps its own speed, so it is raised by the same 20% separately.
-        float tempRoad = roads.getRoadSpeed() + roads.getRoadSpeed()*(float)0.2;
+        float tempRoad = roads.getRoadSpeed() + roads.getRoadSpeed()*0.2f;
         roads.updateSpeed(tempRoad);
         spawner.GetComponent<SpawnObjects>().increaseSpawnFrequency();
         increaseScrollFlag = true;

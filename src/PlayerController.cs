@@ -109,7 +109,7 @@ public class PlayerController : MonoBehaviour {
         gameController.loadTotalCoins();
         gameController.loadPurchaseIndex();
         gameController.loadSelectedCar();
-        effectSourse.volume = (float)0.1;
+        effectSourse.volume = 0.1f;
         loadPlayerCar();
     }
 
@@ -184,7 +184,7 @@ public class PlayerController : MonoBehaviour {
             // the 2.5 mark takes 25 ticks.
             if (currentTime >= speedfactor)
             {
-                distance += (float)0.1;
+                distance += 0.1f;
                 uiScript.UpdateDistance();
                 if (distance >= currentUpdatePoint)
                 {
@@ -245,7 +245,7 @@ public class PlayerController : MonoBehaviour {
 				starRating += 1;
                 uiScript.UpdateStars();
 				// The tick gets 0.2 s shorter per star: 1.5 s becomes 0.5 s after all five.
-				speedfactor -= (float)0.2;
+				speedfactor -= 0.2f;
 				distanceRewardPoints += 2;
 				AddPoints(20, true);
 			}

@@ -87,7 +87,7 @@ public class SpawnObjects : MonoBehaviour {
                 if (largespawn)
                 {
                     // A large obstacle leaves an extra 0.2 s gap before the next spawn.
-                    timeNextSpawn = (float)-0.2;
+                    timeNextSpawn = -0.2f;
                     largespawn = false;
                 }
                 else
@@ -141,8 +141,8 @@ public class SpawnObjects : MonoBehaviour {
         // Called once per star, so after five stars the spawn interval is 0.4 s shorter and the
         // prop interval 1.0 s shorter. The inspector values must stay above these amounts, or the
         // timers would fire every frame.
-        spawnFrequency -= (float)0.08;
-        propSpawnFrequency -= (float)0.2;
+        spawnFrequency -= 0.08f;
+        propSpawnFrequency -= 0.2f;
     }
 
 }

@@ -207,7 +207,7 @@ public class UIController2 : MonoBehaviour {
     public void UpdateFuel()
     {
         // Fuel runs from 0 to 100 and fill from 0 to 1: fuel 60 gives 0.6.
-        fuelBar.fillAmount = (float)playerController.getFuel()/100;
+        fuelBar.fillAmount = playerController.getFuel()/100;
     }
 
     //update the displayed star rating
@@ -345,13 +345,13 @@ public class UIController2 : MonoBehaviour {
     {
         PlayerController.playerCar type = (PlayerController.playerCar)bIndex;
         price = carSelectButtons[bIndex].GetComponent<unlockButton>().getPrice();
-        if(gameController.queryLockStr((int)type))
+        if(gameController.queryLockStr(bIndex))
         {
             playerController.switchPlayerCar(type);
         }
         else if(gameController.getTotalCoins() >= price)
         {
-            gameController.purchaseCar((int)type, price);
+            gameController.purchaseCar(bIndex, price);
             updateEndScreenScore();
             opScreenTotalCoins.text = gameController.getTotalCoins().ToString();
             carSelectButtons[bIndex].GetComponent<unlockButton>().unlockSelection();
