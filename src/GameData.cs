@@ -163,8 +163,7 @@ public class GameData : MonoBehaviour {
         obstacleSpeed = obstacleSpeed + (float)(obstacleSpeed*0.2);
 
         // The scrolling road keeps its own speed, so it is raised by the same 20% separately.
-        float tempRoad = roads.getRoadSpeed() + roads.getRoadSpeed()*0.2f;
-        roads.updateSpeed(tempRoad);
+        roads.updateSpeed(roads.getRoadSpeed() + roads.getRoadSpeed()*0.2f);
         spawner.GetComponent<SpawnObjects>().increaseSpawnFrequency();
         increaseScrollFlag = true;
     }

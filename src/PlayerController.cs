@@ -201,13 +201,11 @@ public class PlayerController : MonoBehaviour {
 	//may switch player car cosmetic only
 	public void switchPlayerCar(playerCar cType)
 	{
-        int intval;
 		foreach(GameObject i in playableCars)
 		{
 			i.SetActive(false);
 		}
-        intval = (int)cType;
-        playableCars[intval].SetActive(true);
+        playableCars[(int)cType].SetActive(true);
         currentCar = cType;
         gameController.saveSelectedCar((int)currentCar);
 	}

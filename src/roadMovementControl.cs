@@ -40,11 +40,10 @@ public class roadMovementControl : MonoBehaviour {
         {
             foreach(GameObject roadsec in roadsections)
             {
-                var pos = roadsec.transform.position;
-                if(pos.x >= endPos.position.x)
+                if(roadsec.transform.position.x >= endPos.position.x)
                 {
                     //get position of last platform and move to that
-                    roadsec.transform.position = lastRoadPiece.transform.position - lengthAllowance;
+                    roadsec.transform.position = lastRoadPiece.position - lengthAllowance;
                     lastRoadPiece = roadsec.transform;
                 }
                 roadsec.transform.position += step*Time.deltaTime;
