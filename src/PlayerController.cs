@@ -42,7 +42,7 @@ public class PlayerController : MonoBehaviour {
     Vector2 touchEnd = Vector2.zero;
     float distance = 0;
     float currentTime = 0;
-	bool bfirstTime = true;
+	bool firstChance = true;
     System.Random rand = new System.Random();
     private GameData gameController;
     private float currentUpdatePoint;
@@ -318,10 +318,10 @@ public class PlayerController : MonoBehaviour {
 	{
         // A 20% chance (0 or 1 out of 0–9), and only the first time in a run; otherwise the run
         // ends.
-        if (bfirstTime && rand.Next(10) < 2)
+        if (firstChance && rand.Next(10) < 2)
 		{
             uiScript.showAdScreen();
-			bfirstTime = false;
+			firstChance = false;
 
         }
 		else
