@@ -343,11 +343,10 @@ public class UIController2 : MonoBehaviour {
     //unlock cars if player has enough coins, else switch to requested car
     public void purchaseSelectCar(int bIndex)
     {
-        PlayerController.playerCar type = (PlayerController.playerCar)bIndex;
         price = carSelectButtons[bIndex].GetComponent<unlockButton>().getPrice();
         if(gameController.queryLockStr(bIndex))
         {
-            playerController.switchPlayerCar(type);
+            playerController.switchPlayerCar((PlayerController.playerCar)bIndex);
         }
         else if(gameController.getTotalCoins() >= price)
         {
